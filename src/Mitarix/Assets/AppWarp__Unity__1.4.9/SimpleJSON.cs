@@ -78,7 +78,8 @@ namespace com.shephertz.app42.gaming.multiplayer.client.SimpleJSON
 		{
 			JSON parser = new JSON(text);
 			JSONNode node = parser.Peek() == '{' ? parser.ReadObject() : new JSONNode(parser.ReadValue());
-			if (parser.Peek() != '\0')
+			parser.Peek();
+			if (parser.pos < text.Length)
 			{
 				throw new FormatException("Unexpected text at " + parser.pos);
 			}
