@@ -127,9 +127,9 @@ namespace com.shephertz.app42.gaming.multiplayer.client.util
 			{
 				JSONNode json = SimpleJSON.JSON.Parse(input);
 		        	JSONClass tableObj = json.AsObject;
-		        	Dictionary<String, JSONNode> jsonSocreTable = tableObj.getDictionary(); 
+		        	Dictionary<String, JSONNode> jsonTable = tableObj.getDictionary(); 
 		        	
-		        	foreach(KeyValuePair<String, JSONNode> entry in jsonSocreTable)
+		        	foreach(KeyValuePair<String, JSONNode> entry in jsonTable)
 					{
 					    JSONNode node = entry.Value;
 					    table.Add(entry.Key, (object)node.Value);
@@ -150,9 +150,9 @@ namespace com.shephertz.app42.gaming.multiplayer.client.util
 			{
 				JSONNode json = SimpleJSON.JSON.Parse(input);
 		        	JSONClass tableObj = json.AsObject;
-		        	Dictionary<String, JSONNode> jsonSocreTable = tableObj.getDictionary(); 
+		        	Dictionary<String, JSONNode> jsonTable = tableObj.getDictionary(); 
 		        	
-		        	foreach(KeyValuePair<String, JSONNode> entry in jsonSocreTable)
+		        	foreach(KeyValuePair<String, JSONNode> entry in jsonTable)
 					{
 					    table.Add(entry.Key, entry.Value.Value);
 					}
