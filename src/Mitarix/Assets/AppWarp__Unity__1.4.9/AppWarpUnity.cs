@@ -26,8 +26,7 @@ namespace com.shephertz.app42.gaming.multiplayer.client.util
 		Dictionary<String, String> dics)
         	{
 		        Console.WriteLine("SortAndConvertTableToString");
-		        ICollection<String> key = dics.Keys;
-		        List<String> keyList=new List<String>(key);
+		        List<String> keyList=new List<String>(dics.Keys);
 		
 		        
 			keyList.Sort();
@@ -48,7 +47,7 @@ namespace com.shephertz.app42.gaming.multiplayer.client.util
 
 			HMACSHA1 hmac = new HMACSHA1(key);
 			byte[] bytes = Encoding.UTF8.GetBytes(input);
-			System.IO.MemoryStream ms = new System.IO.MemoryStream(bytes);
+			MemoryStream ms = new MemoryStream(bytes);
 			return Convert.ToBase64String(hmac.ComputeHash(ms));
 		}
 		
@@ -65,7 +64,7 @@ namespace com.shephertz.app42.gaming.multiplayer.client.util
 		        value = value.Replace("%20", "+");
 		        Console.WriteLine("value: " + value);
 
-		        return Regex.Replace(value, "(%[0-9a-f][0-9a-f])", new MatchEvaluator(m => m.Value.ToUpper()));
+		        return Regex.Replace(value, "(%[0-9a-f][0-9a-f])", m => m.Value.ToUpper());
 		}
 
 		//Gets the current Unix time stamp in seconds
@@ -131,8 +130,7 @@ namespace com.shephertz.app42.gaming.multiplayer.client.util
 		        	
 		        	foreach(KeyValuePair<String, JSONNode> entry in jsonTable)
 					{
-					    JSONNode node = entry.Value;
-					    table.Add(entry.Key, (object)node.Value);
+					    table.Add(entry.Key, entry.Value.Value);
 					}
 					return table;
 			 }
